@@ -1,0 +1,4 @@
+public interface IAppEventPurchaseFunnel
+{
+    void SendAppEventPurchaseFunnel(int beforeCoin, AppEventManager.PurchaseReachedStep step);
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of the lobby's icons.
+/// </summary>
+public class LobbyIcon : MonoBehaviour
+{
+}

@@ -1,0 +1,5 @@
+public enum LobbyIconType
+{
+    EventSpin,
+    RemoveAd,
+}

@@ -1,0 +1,5 @@
+public enum NetStatus
+{
+    CONNECTED,
+    DISCONNECTED,
+}

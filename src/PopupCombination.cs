@@ -1,0 +1,6 @@
+/// <summary>
+/// Base of the notice popups.
+/// </summary>
+public class PopupCombination : Popup
+{
+}

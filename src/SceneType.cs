@@ -1,0 +1,5 @@
+public enum SceneType
+{
+    Lobby,
+    Game,
+}
