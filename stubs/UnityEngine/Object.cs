@@ -2,177 +2,150 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class Object
 {
-    public class Object
+    internal bool destroyed;
+    internal bool dying;
+
+    public virtual string name { get; set; }
+
+    // False for null and for a destroyed object, as in Unity.
+    public static implicit operator bool(Object o) => o != null && !o.destroyed;
+
+    // At once: OnDisable, then OnDestroy, then the object (and its children) are gone.
+    public static void Destroy(Object obj)
     {
-        internal bool destroyed;
-        internal bool dying;
-        string objectName;
-
-        public virtual string name
+        if (!obj || obj.dying || obj is Transform)
         {
-            get { return objectName; }
-            set { objectName = value; }
+            return;
         }
-
-        /// <summary>False for null and for a destroyed object, as in Unity.</summary>
-        public static implicit operator bool(Object o)
+        var go = obj as GameObject;
+        var parts = new List<Object>();
+        if (go != null)
         {
-            return o != null && !o.destroyed;
+            go.Collect(parts);
         }
-
-        /// <summary>Destroys at once: OnDisable, then OnDestroy, then the object is gone.</summary>
-        public static void Destroy(Object obj)
+        else
         {
-            if (!obj || obj.dying)
+            parts.Add(obj);
+        }
+        parts.ForEach(o => o.dying = true);
+        var behaviours = parts.OfType<MonoBehaviour>().ToList();
+        behaviours.ForEach(b => b.Disable());
+        behaviours.FindAll(b => b.awoken).ForEach(b => b.Send("OnDestroy"));
+        parts.ForEach(o => o.destroyed = true);
+        if (go != null)
+        {
+            go.transform.Detach();
+            GameLoop.objects.RemoveAll(g => g.destroyed);
+        }
+        else
+        {
+            ((Component)obj).gameObject.components.Remove((Component)obj);
+        }
+    }
+
+    // Copies a GameObject tree (or a component's) silently, then activates it if the root is active.
+    public static T Instantiate<T>(T original) where T : Object
+    {
+        var root = original as GameObject ?? (original as Component)?.gameObject;
+        if (!root)
+        {
+            throw new NotSupportedException("Instantiate: only a GameObject or a Component is copied here");
+        }
+        var map = new Dictionary<Object, Object>();
+        var clone = Copy(root, map);
+        clone.name = root.name + "(Clone)";
+        foreach (var pair in map)
+        {
+            if (pair.Key is Component from && !(from is Transform))
             {
-                return;
-            }
-            if (obj is GameObject go)
-            {
-                var tree = new List<GameObject>();
-                go.Collect(tree);
-                foreach (var g in tree)
+                foreach (var f in from.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
                 {
-                    g.dying = true;
-                    g.components.ForEach(c => c.dying = true);
+                    f.SetValue(pair.Value, Remap(f.GetValue(from), map));
                 }
-                foreach (var g in tree)
+                if (from is Behaviour b)
                 {
-                    Array.ForEach(g.components.ToArray(), c => c.SendDisable());
+                    ((Behaviour)pair.Value).isEnabled = b.isEnabled;
                 }
-                foreach (var g in tree)
-                {
-                    Array.ForEach(g.components.ToArray(), c => c.SendDestroy());
-                }
-                go.transform.Detach();
-                foreach (var g in tree)
-                {
-                    g.destroyed = true;
-                    g.components.ForEach(c => c.destroyed = true);
-                    GameLoop.objects.Remove(g);
-                }
-            }
-            else if (obj is Component c && !(c is Transform))
-            {
-                c.dying = true;
-                c.SendDisable();
-                c.SendDestroy();
-                c.gameObject.components.Remove(c);
-                c.destroyed = true;
             }
         }
-
-        /// <summary>Copies a GameObject tree (or the tree of a component's GameObject) with its components.</summary>
-        public static T Instantiate<T>(T original) where T : Object
+        if (clone.activeSelf)
         {
-            var root = original as GameObject ?? (original as Component)?.gameObject;
-            if (!root)
-            {
-                throw new NotSupportedException("Instantiate: only a GameObject or a Component can be copied here");
-            }
-            var map = new Dictionary<Object, Object>();
-            var clone = Copy(root, map);
-            clone.name = root.name + "(Clone)";
-            foreach (var pair in map)
-            {
-                if (pair.Key is Component from && !(from is Transform))
-                {
-                    var to = (Component)pair.Value;
-                    foreach (var f in from.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-                    {
-                        if (!f.IsLiteral)
-                        {
-                            f.SetValue(to, Remap(f.GetValue(from), map));
-                        }
-                    }
-                    if (from is Behaviour b)
-                    {
-                        ((Behaviour)to).isEnabled = b.isEnabled;
-                    }
-                }
-            }
-            if (clone.activeSelf)
-            {
-                clone.Sync();
-            }
-            return (T)map[original];
+            clone.Sync();
         }
+        return (T)map[original];
+    }
 
-        static GameObject Copy(GameObject src, Dictionary<Object, Object> map)
+    static GameObject Copy(GameObject src, Dictionary<Object, Object> map)
+    {
+        var dst = new GameObject(src.name) { layer = src.layer, tag = src.tag, activeSelf = src.activeSelf };
+        map[src] = dst;
+        map[src.transform] = dst.transform;
+        dst.transform.CopyFrom(src.transform);
+        foreach (var c in src.components)
         {
-            var dst = new GameObject(src.name) { layer = src.layer, tag = src.tag };
-            dst.activeSelf = src.activeSelf;
-            map[src] = dst;
-            var t = dst.transform;
-            t.CopyFrom(src.transform);
-            map[src.transform] = t;
-            foreach (var c in src.components)
+            if (!(c is Transform))
             {
-                if (!(c is Transform))
-                {
-                    var n = (Component)Activator.CreateInstance(c.GetType(), true);
-                    n.gameObject = dst;
-                    dst.components.Add(n);
-                    map[c] = n;
-                }
+                var n = (Component)Activator.CreateInstance(c.GetType(), true);
+                n.gameObject = dst;
+                dst.components.Add(n);
+                map[c] = n;
             }
-            foreach (var child in src.transform.children)
-            {
-                Copy(child.gameObject, map).transform.Attach(t);
-            }
-            return dst;
         }
-
-        static object Remap(object value, Dictionary<Object, Object> map)
+        foreach (Transform child in src.transform)
         {
-            if (value is Object o)
-            {
-                return map.TryGetValue(o, out var n) ? n : o;
-            }
-            var type = value?.GetType();
-            if (value is Array a && typeof(Object).IsAssignableFrom(type.GetElementType()))
-            {
-                var copy = (Array)a.Clone();
-                for (int i = 0; i < a.Length; i++)
-                {
-                    copy.SetValue(Remap(a.GetValue(i), map), i);
-                }
-                return copy;
-            }
-            if (value is IList list && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)
-                && typeof(Object).IsAssignableFrom(type.GetGenericArguments()[0]))
-            {
-                var copy = (IList)Activator.CreateInstance(type);
-                foreach (var item in list)
-                {
-                    copy.Add(Remap(item, map));
-                }
-                return copy;
-            }
+            Copy(child.gameObject, map).transform.Attach(dst.transform);
+        }
+        return dst;
+    }
+
+    // A reference into the copied tree becomes its copy, also inside T[] and List<T> of Objects (new ones).
+    static object Remap(object value, Dictionary<Object, Object> map)
+    {
+        if (value is Object o)
+        {
+            return map.TryGetValue(o, out var n) ? n : o;
+        }
+        var type = value?.GetType();
+        var item = type == null ? null : type.IsArray ? type.GetElementType()
+            : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+        if (item == null || !typeof(Object).IsAssignableFrom(item))
+        {
             return value;
         }
-
-        /// <summary>First component of type T on an object active in hierarchy, in creation order.</summary>
-        public static T FindObjectOfType<T>() where T : Object
+        var list = (IList)value;
+        var copy = type.IsArray ? (IList)((Array)value).Clone() : (IList)Activator.CreateInstance(type);
+        for (int i = 0; i < list.Count; i++)
         {
-            foreach (var go in GameLoop.objects)
+            if (type.IsArray)
             {
-                if (go.activeInHierarchy)
-                {
-                    foreach (var c in go.components)
-                    {
-                        if (c is T t)
-                        {
-                            return t;
-                        }
-                    }
-                }
+                copy[i] = Remap(list[i], map);
             }
-            return null;
+            else
+            {
+                copy.Add(Remap(list[i], map));
+            }
         }
+        return copy;
+    }
+
+    // The first component of type T on an object active in hierarchy, in creation order.
+    public static T FindObjectOfType<T>() where T : Object
+    {
+        foreach (var go in GameLoop.objects)
+        {
+            var found = go.activeInHierarchy ? go.GetComponent<T>() : null;
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
     }
 }

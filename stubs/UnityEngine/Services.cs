@@ -9,7 +9,7 @@ namespace UnityEngine.Analytics
         Ok
     }
 
-    /// <summary>Analytics service stand-in: prints each event with its parameters.</summary>
+    // Analytics service stand-in: prints each event with its parameters.
     public static class Analytics
     {
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
@@ -23,7 +23,7 @@ namespace UnityEngine.Analytics
 
 namespace UnityEngine.Advertisements
 {
-    /// <summary>Ads service stand-in: starting it only prints; no ads are shown.</summary>
+    // Ads service stand-in: starting it only prints; no ads are shown.
     public static class Advertisement
     {
         public static bool isInitialized { get; internal set; }
@@ -40,7 +40,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 {
     using UnityEngine;
 
-    /// <summary>Stand-in of the Anti-Cheat Toolkit's ObscuredPrefs: stored through PlayerPrefs, same keys, no obscuring.</summary>
+    // Stand-in of the Anti-Cheat Toolkit's ObscuredPrefs: stored through PlayerPrefs, same keys, no obscuring.
     public static class ObscuredPrefs
     {
         public static int GetInt(string key, int defaultValue = 0)

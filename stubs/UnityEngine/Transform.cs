@@ -2,114 +2,96 @@
 using System.Collections;
 using System.Collections.Generic;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+// Enumerates its direct children (a snapshot).
+public class Transform : Component, IEnumerable
 {
-    public class Transform : Component, IEnumerable
+    readonly List<Transform> children = new List<Transform>();
+
+    public Transform parent { get; private set; }
+
+    public Vector3 localPosition { get; set; }
+
+    public Vector3 localScale { get; set; } = Vector3.one;
+
+    public Quaternion localRotation { get; set; } = Quaternion.identity;
+
+    public Vector3 localEulerAngles
     {
-        internal readonly List<Transform> children = new List<Transform>();
+        get => localRotation.eulerAngles;
+        set => localRotation = Quaternion.Euler(value.x, value.y, value.z);
+    }
 
-        public Transform parent { get; private set; }
+    // The parent's position plus the local one.
+    public Vector3 position
+    {
+        get => parent == null ? localPosition : parent.position + localPosition;
+        set => localPosition = parent == null ? value : value - parent.position;
+    }
 
-        public Vector3 localPosition { get; set; }
+    public int childCount => children.Count;
 
-        public Vector3 localScale { get; set; } = Vector3.one;
+    public void SetParent(Transform p) => SetParent(p, true);
 
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
-
-        public Vector3 localEulerAngles
+    // Sends the activation messages when this changes active-in-hierarchy.
+    public void SetParent(Transform p, bool worldPositionStays)
+    {
+        var world = position;
+        bool wasActive = gameObject.activeInHierarchy;
+        Detach();
+        if (p != null)
         {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value.x, value.y, value.z); }
+            Attach(p);
         }
-
-        /// <summary>World position: the parent's position plus the local one.</summary>
-        public Vector3 position
+        if (worldPositionStays)
         {
-            get { return parent == null ? localPosition : parent.position + localPosition; }
-            set { localPosition = parent == null ? value : value - parent.position; }
+            position = world;
         }
-
-        public int childCount
+        if (wasActive != gameObject.activeInHierarchy)
         {
-            get { return children.Count; }
-        }
-
-        public void SetParent(Transform p)
-        {
-            SetParent(p, true);
-        }
-
-        /// <summary>Reparents; sends the activation messages when that changes active-in-hierarchy.</summary>
-        public void SetParent(Transform p, bool worldPositionStays)
-        {
-            var world = position;
-            bool wasActive = gameObject.activeInHierarchy;
-            Detach();
-            if (p != null)
-            {
-                Attach(p);
-            }
-            if (worldPositionStays)
-            {
-                position = world;
-            }
-            if (wasActive != gameObject.activeInHierarchy)
-            {
-                gameObject.Sync();
-            }
-        }
-
-        public Transform Find(string name)
-        {
-            return children.Find(c => c.name == name);
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
-        /// <summary>Enumerates the direct children (a snapshot).</summary>
-        public IEnumerator GetEnumerator()
-        {
-            return children.ToArray().GetEnumerator();
-        }
-
-        /// <summary>Copies the local values (Instantiate).</summary>
-        internal virtual void CopyFrom(Transform src)
-        {
-            localPosition = src.localPosition;
-            localRotation = src.localRotation;
-            localScale = src.localScale;
-        }
-
-        internal void Attach(Transform p)
-        {
-            parent = p;
-            p.children.Add(this);
-        }
-
-        internal void Detach()
-        {
-            parent?.children.Remove(this);
-            parent = null;
+            gameObject.Sync();
         }
     }
 
-    public class RectTransform : Transform
+    // The direct child of that name, else null.
+    public Transform Find(string name) => children.Find(c => c.name == name);
+
+    public Transform GetChild(int index) => children[index];
+
+    public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+
+    // Copies the local values (Instantiate).
+    internal virtual void CopyFrom(Transform src)
     {
-        public Vector2 offsetMin { get; set; }
+        localPosition = src.localPosition;
+        localRotation = src.localRotation;
+        localScale = src.localScale;
+    }
 
-        public Vector2 offsetMax { get; set; }
+    internal void Attach(Transform p)
+    {
+        parent = p;
+        p.children.Add(this);
+    }
 
-        internal override void CopyFrom(Transform src)
-        {
-            base.CopyFrom(src);
-            if (src is RectTransform r)
-            {
-                offsetMin = r.offsetMin;
-                offsetMax = r.offsetMax;
-            }
-        }
+    internal void Detach()
+    {
+        parent?.children.Remove(this);
+        parent = null;
+    }
+}
+
+public class RectTransform : Transform
+{
+    public Vector2 offsetMin { get; set; }
+
+    public Vector2 offsetMax { get; set; }
+
+    internal override void CopyFrom(Transform src)
+    {
+        base.CopyFrom(src);
+        offsetMin = ((RectTransform)src).offsetMin;
+        offsetMax = ((RectTransform)src).offsetMax;
     }
 }

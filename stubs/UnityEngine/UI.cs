@@ -1,29 +1,28 @@
 // Stand-in for Unity's UI components (UnityEngine.UI: Text, Image, GridLayoutGroup, CanvasScaler): they hold their values, nothing is drawn.
-namespace UnityEngine.UI
+namespace UnityEngine.UI;
+
+public class Text : Behaviour
 {
-    public class Text : Behaviour
-    {
-        public string text;
-    }
+    public string text;
+}
 
-    public class Image : Behaviour
-    {
-        public Sprite sprite;
+public class Image : Behaviour
+{
+    public Sprite sprite;
 
-        /// <summary>No renderer here: nothing to resize.</summary>
-        public void SetNativeSize()
-        {
-        }
-    }
-
-    public class GridLayoutGroup : Behaviour
+    // No renderer here: nothing to resize.
+    public void SetNativeSize()
     {
     }
+}
 
-    public class CanvasScaler : Behaviour
-    {
-        public float scaleFactor = 1;
-        public float matchWidthOrHeight;
-        public Vector2 referenceResolution;
-    }
+public class GridLayoutGroup : Behaviour
+{
+}
+
+public class CanvasScaler : Behaviour
+{
+    public float scaleFactor = 1;
+    public float matchWidthOrHeight;
+    public Vector2 referenceResolution;
 }
