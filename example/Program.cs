@@ -221,9 +221,9 @@ public static class Program
     {
         if (type == typeof(Sprite)) return new Sprite { name = name };
         var go = Child(owner.gameObject, name);
-        if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0)
+        if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) go.SetActive(false);
+        if (name == "rewardItemPrefab")
         {
-            go.SetActive(false);
             Child(go, "IconImage").AddComponent<Image>();
             Child(go, "Count").AddComponent<Text>();
         }
