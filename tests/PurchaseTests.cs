@@ -141,6 +141,16 @@ public class PurchaseTests : World
     }
 
     [Fact]
+    public void ServerRefusesAGrantWithoutAStoreReceipt()
+    {
+        var popup = Open<PopupSeasonEventPack>(PopupType.PopupSeasonEventPack);
+        popup.OnPurchaseSuccess();
+        RunUntil(() => Popups.CurrentPopupType == PopupType.PopupCommonInfo);
+        Assert.Equal(0, Player.Coupon);
+        Assert.Equal(0, Relogin().myinfo.pay_cnt);
+    }
+
+    [Fact]
     public void SeasonPackClosesAtOnceWithoutARunningEvent()
     {
         MonoSingleton<ServerDataTable>.Instance.m_dicTableEvent[1].event_info.end_time = 1600000000;

@@ -26,7 +26,7 @@ public class TutorialTests : World
         Assert.Equal(slot.x, masks[0].position.x, 3);
         Assert.Equal(slot.y, masks[0].position.y, 3);
         Assert.Equal(1.4f, masks[0].localScale.x);
-        Assert.True(BoardManager.main.transform.Cast<Transform>().Any(t => t.name.StartsWith("prefabTutorialGuideCursor")));
+        Assert.Contains(BoardManager.main.transform.Cast<Transform>(), t => t.name.StartsWith("prefabTutorialGuideCursor"));
         Assert.True(BoardManager.main.IsSwapAllowed(Cell(3, 3), Cell(3, 2)));
         Assert.False(BoardManager.main.IsSwapAllowed(Cell(2, 3), Cell(3, 3)));
 
@@ -35,7 +35,7 @@ public class TutorialTests : World
 
         guide.NextGuide();
         GameLoop.Frame();
-        Assert.Single(guide.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name.StartsWith("prefabMask")));
+        Assert.Single(guide.transform.Cast<Transform>(), t => t.gameObject.activeSelf && t.name.StartsWith("prefabMask"));
         Assert.False(BoardManager.main.IsSwapAllowed(Cell(3, 3), Cell(3, 2)));
 
         guide.NextGuideWhenOnlyHighlightGuide();

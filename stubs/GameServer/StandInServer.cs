@@ -186,6 +186,11 @@ namespace GameServer
             {
                 return Error(2);
             }
+            // A package is granted only for a purchase that carries the store's receipt.
+            if (!(body["receipt"] is JsonValue receipt && receipt.TryGetValue(out string r) && r.Length > 0))
+            {
+                return Error(6);
+            }
             foreach (JsonNode item in package["list"].AsArray())
             {
                 AddItem((int)item["r_idx"], (int)item["r_cnt"]);

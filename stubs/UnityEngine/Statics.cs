@@ -40,15 +40,11 @@ public class HeaderAttribute : Attribute
 // Kept in memory for the run.
 public static class PlayerPrefs
 {
-    static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+    static readonly Dictionary<string, int> values = new Dictionary<string, int>();
 
-    public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+    public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) ? v : defaultValue;
 
     public static void SetInt(string key, int value) => values[key] = value;
-
-    public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-
-    public static void SetString(string key, string value) => values[key] = value;
 
     public static void DeleteAll() => values.Clear();
 }
