@@ -20,9 +20,7 @@ public static class Program
     static void Main(string[] args)
     {
         NetManager.ServerUrl = args.Length > 0 ? args[0] : NetManager.ServerUrl;
-        BuildManagers();
-        var lobby = BuildLobby(false);
-        new GameObject("Boot").AddComponent<GameBoot>().ObjLobby = lobby;
+        BuildStart();
 
         var lines = new BlockingCollection<string>();
         new Thread(() => { string line; while ((line = Console.ReadLine()) != null) lines.Add(line); lines.Add("quit"); }) { IsBackground = true }.Start();
@@ -60,7 +58,18 @@ public static class Program
         return 0;
     }
 
-    static Component Newest(Type type)
+    /// <summary>
+    /// The managers, the lobby (inactive until the login answers) and the boot that logs in.
+    /// </summary>
+    public static GameObject BuildStart()
+    {
+        BuildManagers();
+        var lobby = BuildLobby(false);
+        new GameObject("Boot").AddComponent<GameBoot>().ObjLobby = lobby;
+        return lobby;
+    }
+
+    public static Component Newest(Type type)
     {
         return GameLoop.GameObjects.Reverse().Where(go => go.activeInHierarchy).Select(go => go.GetComponent(type)).FirstOrDefault(c => c);
     }
@@ -140,7 +149,7 @@ public static class Program
         sceneRoot.SetActive(true);
     }
 
-    public static GameObject BuildLobby(bool active)
+    static GameObject BuildLobby(bool active)
     {
         sceneRoot = new GameObject("SceneLobby");
         sceneRoot.SetActive(active);
@@ -154,7 +163,7 @@ public static class Program
         return sceneRoot;
     }
 
-    public static void BuildManagers()
+    static void BuildManagers()
     {
         var canvas = new GameObject("Canvas");
         var ui = Child(canvas, "UIManager").AddComponent<UIManager>();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.Json.Nodes;
@@ -41,9 +40,7 @@ public abstract class World : IDisposable
         server.Start();
         NetManager.ServerUrl = "http://127.0.0.1:" + port;
 
-        Program.BuildManagers();
-        lobby = Program.BuildLobby(false);
-        new GameObject("Boot").AddComponent<GameBoot>().ObjLobby = lobby;
+        lobby = Program.BuildStart();
         RunUntil(() => lobby.activeSelf);
         GameLoop.Frame();
     }
@@ -75,7 +72,7 @@ public abstract class World : IDisposable
 
     protected static T Find<T>() where T : Component
     {
-        return GameLoop.GameObjects.Reverse().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).FirstOrDefault(c => c);
+        return (T)Program.Newest(typeof(T));
     }
 
     protected static PopupManager Popups => MonoSingleton<PopupManager>.Instance;
