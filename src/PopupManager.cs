@@ -44,6 +44,7 @@ public class PopupManager : MonoSingleton<PopupManager>
     {
         var wasTop = listOpenPopup.Count > 0 && listOpenPopup[listOpenPopup.Count - 1] == popup;
         listOpenPopup.Remove(popup);
+        isBackCloseEnabled = true;
         var top = listOpenPopup.Count > 0 ? listOpenPopup[listOpenPopup.Count - 1] : null;
 
         if (wasTop)

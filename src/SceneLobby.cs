@@ -3,8 +3,8 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
 /// <summary>
-/// The lobby scene. Its season event icon shows while an event runs whose pack was not bought
-/// this year.
+/// The lobby scene. Its event spin icon shows while an event runs, and its season event icon while
+/// an event runs whose pack was not bought this year.
 /// </summary>
 public class SceneLobby : MonoBehaviour
 {
@@ -18,6 +18,7 @@ public class SceneLobby : MonoBehaviour
     void Start()
     {
         var seasonEvent = MonoSingleton<ServerDataTable>.Instance.GetCurrentSeaonEventData();
+        MonoSingleton<LobbyManager>.Instance.ShowLobbyIcon(LobbyIconType.EventSpin, seasonEvent != null);
         ObjSeasonEventLobbyIcon.SetActive(seasonEvent != null &&
             ObscuredPrefs.GetInt("SeasonEventBuyYear_" + seasonEvent.event_info.sale_info.sp_idx, 0) != DateTime.Now.Year);
     }

@@ -53,7 +53,8 @@ public class EventTests : World
         Assert.Equal(0, MonoSingleton<ServerDataTable>.Instance.GetCurrentSeaonEventData().event_info.free_coin);
         Assert.Contains(log, l => l.Contains("BlackFridaySpinResult"));
 
-        Find<PopupRewardItems>().OnEventClose();
+        GameLoop.PressKey(KeyCode.Escape);
+        GameLoop.Frame();
         Assert.Equal(PopupType.PopupShopEvent, Popups.CurrentPopupType);
     }
 

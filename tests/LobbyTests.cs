@@ -39,6 +39,11 @@ public class LobbyTests : World
         Application.internetReachability = NetworkReachability.NotReachable;
         icon.OnPressButtonEventSpinReward();
         Assert.Equal(PopupType.PopupConnectionLost, Popups.CurrentPopupType);
+
+        MonoSingleton<ServerDataTable>.Instance.m_dicTableEvent[1].event_info.end_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1;
+        Program.LoadScene("lobby", 0);
+        GameLoop.Frame();
+        Assert.False(Find<LobbyIconEventSpin>());
     }
 
     [Fact]
