@@ -243,6 +243,8 @@ public class PopupEventSpin : Popup{
                 SoundSFX.Play("SR_Lobby_wheel_end");
             }
         } else {
+            StopRouletteTween();
+            isSpin = false;
             MonoSingleton<PopupManager>.Instance.EnableBackCloseEvent();
             enableButton = true;
             MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
@@ -257,6 +259,8 @@ public class PopupEventSpin : Popup{
         yield return new WaitForSeconds(0.5f);
         if (resultNetData != null) {
             var eventInfo = MonoSingleton<ServerDataTable>.Instance.GetCurrentSeaonEventData();
+            // A free spin spends no coins.
+            var coinConsumed = eventInfo.event_info.free_coin > 0 ? 0 : 3;
 
             eventInfo.event_info.free_coin = resultNetData.m_EVENT_SPIN.free_coin;
             eventInfo.event_info.user_spin_count = resultNetData.m_EVENT_SPIN.user_spin_count;
@@ -266,7 +270,7 @@ public class PopupEventSpin : Popup{
             // Must run before SetCoin, because it reports the old Coin next to the server's new
             // coin value.
             MonoSingleton<AppEventManager>.Instance.SendAppEventCoinConsumed(
-                3,
+                coinConsumed,
                 MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo,
                 MonoSingleton<PlayerDataManager>.Instance.Coin,
                 resultNetData.m_EVENT_SPIN.myinfo.coin,

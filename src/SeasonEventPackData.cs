@@ -33,10 +33,18 @@ public class SeasonEventPackData
         // day.
         endDate = new DateTime(DateTime.Now.Year, endDateMonth, endDateDay).AddDays(1);
 
-        // A range crossing New Year, such as 12-20 to 01-05, moves the end into the next year.
+        // A range crossing New Year, such as 12-20 to 01-05, moves the start into the last year while
+        // today is still before its end, else the end into the next year.
         if (endDate < startDate)
         {
-            endDate = endDate.AddYears(1);
+            if (DateTime.Now < endDate)
+            {
+                startDate = startDate.AddYears(-1);
+            }
+            else
+            {
+                endDate = endDate.AddYears(1);
+            }
         }
     }
 }

@@ -78,6 +78,9 @@ public class EventTests : World
         popup.OnPressSpin();
         RunUntil(() => Popups.CurrentPopupType == PopupType.PopupConnectionLost);
         Assert.Equal(500, Player.Coupon);
+        var wheelSound = Find<AudioSource>();
+        Assert.Equal("SR_Lobby_wheel_loop", wheelSound.clip.name);
+        Assert.False(wheelSound.isPlaying);
     }
 
     [Fact]

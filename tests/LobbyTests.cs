@@ -93,8 +93,13 @@ public class LobbyTests : World
         var data = new SeasonEventPackData("1,9,12-20,01-05");
         Assert.True(data.enabled);
         Assert.Equal(9, data.packageIndex);
-        Assert.Equal(new DateTime(DateTime.Now.Year, 12, 20), data.startDate);
-        Assert.Equal(new DateTime(DateTime.Now.Year + 1, 1, 6), data.endDate);
+        Assert.Equal(new DateTime(data.endDate.Year - 1, 12, 20), data.startDate);
+        Assert.Equal(new DateTime(data.endDate.Year, 1, 6), data.endDate);
+
+        // A range that crossed New Year and runs through today holds today.
+        var today = DateTime.Today;
+        var running = new SeasonEventPackData($"1,9,{today.AddDays(2):MM-dd},{today:MM-dd}");
+        Assert.InRange(DateTime.Now, running.startDate, running.endDate);
 
         Assert.False(new SeasonEventPackData("x,y,01-01,01-31").enabled);
         Assert.Throws<IndexOutOfRangeException>(() => new SeasonEventPackData("1,9"));
