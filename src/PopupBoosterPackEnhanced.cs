@@ -28,13 +28,13 @@ public class PopupBoosterPackEnhanced : Popup
     {
         // 21 is the default for anyone; non-payers always get it, and payers fall back to it at
         // counts other than 4, 6, 8 or 10.
-        int index = 21;
+        int index = (int)PackageType.PreBooster3Move;
 
         if (!MonoSingleton<PlayerDataManager>.Instance.IsPayUser())
         {
             if (PlayerDataManager.sequenceFailCount == 3)
             {
-                index = 21;
+                index = (int)PackageType.PreBooster3Move;
             }
         }
         else
@@ -42,19 +42,19 @@ public class PopupBoosterPackEnhanced : Popup
             // Only exact counts pick a higher tier; 5 or 11 failures fall back to 21.
             if (PlayerDataManager.sequenceFailCount == 10)
             {
-                index = 25;
+                index = (int)PackageType.PreBooster7Move;
             }
             else if (PlayerDataManager.sequenceFailCount == 8)
             {
-                index = 24;
+                index = (int)PackageType.PreBooster6Move;
             }
             else if (PlayerDataManager.sequenceFailCount == 6)
             {
-                index = 23;
+                index = (int)PackageType.PreBooster5Move;
             }
             else if (PlayerDataManager.sequenceFailCount == 4)
             {
-                index = 22;
+                index = (int)PackageType.PreBooster4Move;
             }
         }
 
@@ -114,35 +114,35 @@ public class PopupBoosterPackEnhanced : Popup
 	{
         switch (packageIndex)
         {
-            case 21:
+            case (int)PackageType.PreBooster3Move:
                 {
                     purchaseTypeOfPopup = AppEventManager.PurchaseTypeOfPopup.PreBooster_Item_Pack;
                     itemEarnedBy = AppEventManager.ItemEarnedBy.PreBooster_Item_Pack;
                     packageOrderIndex = (int)Define_PackIndex.INDEX_BOOSTERITEM_BUNDLE_NON_PAYER;
                 }
                 break;
-            case 22:
+            case (int)PackageType.PreBooster4Move:
                 {
                     purchaseTypeOfPopup = AppEventManager.PurchaseTypeOfPopup.PreBooster_Item_Pack;
                     itemEarnedBy = AppEventManager.ItemEarnedBy.PreBooster_Item_Pack;
                     packageOrderIndex = (int)Define_PackIndex.INDEX_BOOSTERITEM_BUNDLE_PAYER_2;
                 }
                 break;
-            case 23:
+            case (int)PackageType.PreBooster5Move:
                 {
                     purchaseTypeOfPopup = AppEventManager.PurchaseTypeOfPopup.PreBooster_Item_Pack;
                     itemEarnedBy = AppEventManager.ItemEarnedBy.PreBooster_Item_Pack;
                     packageOrderIndex = (int)Define_PackIndex.INDEX_BOOSTERITEM_BUNDLE_PAYER_3;
                 }
                 break;
-            case 24:
+            case (int)PackageType.PreBooster6Move:
                 {
                     purchaseTypeOfPopup = AppEventManager.PurchaseTypeOfPopup.PreBooster_Item_Pack;
                     itemEarnedBy = AppEventManager.ItemEarnedBy.PreBooster_Item_Pack;
                     packageOrderIndex = (int)Define_PackIndex.INDEX_BOOSTERITEM_BUNDLE_PAYER_4;
                 }
                 break;
-            case 25:
+            case (int)PackageType.PreBooster7Move:
                 {
                     purchaseTypeOfPopup = AppEventManager.PurchaseTypeOfPopup.PreBooster_Item_Pack;
                     itemEarnedBy = AppEventManager.ItemEarnedBy.PreBooster_Item_Pack;

@@ -29,15 +29,15 @@ public class PopupRemoveAd : Popup {
 
         if (openCount < 4)
         {
-            packageIndex = 14;
+            packageIndex = (int)PackageType.ADFree1;
         }
         else if (openCount < 7)
         {
-            packageIndex = 15;
+            packageIndex = (int)PackageType.ADFree2;
         }
         else
         {
-            packageIndex = 16;
+            packageIndex = (int)PackageType.ADFree3;
         }
 
         SetPackageData(packageIndex);
@@ -71,7 +71,7 @@ public class PopupRemoveAd : Popup {
         
         switch (packageIndex)
         {
-            case 14:
+            case (int)PackageType.ADFree1:
                 purchaseTypeOfPopup = AppEventManager.PurchaseTypeOfPopup.ADRemove;
                 itemEarnedBy = AppEventManager.ItemEarnedBy.ADRemove;
                 packageOrderIndex = 23;
@@ -79,7 +79,7 @@ public class PopupRemoveAd : Popup {
                 MonoSingleton<ServerDataTable>.Instance.SetLangValue(textDesc, "Popup_RemoveAd_Desc_1");
                 break;
 
-            case 15:
+            case (int)PackageType.ADFree2:
                 purchaseTypeOfPopup = AppEventManager.PurchaseTypeOfPopup.ADRemove;
                 itemEarnedBy = AppEventManager.ItemEarnedBy.ADRemove;
                 packageOrderIndex = 24;
@@ -87,7 +87,7 @@ public class PopupRemoveAd : Popup {
                 MonoSingleton<ServerDataTable>.Instance.SetLangValue(textDesc, "Popup_RemoveAd_Desc_2");
                 break;
 
-            case 16:
+            case (int)PackageType.ADFree3:
                 purchaseTypeOfPopup = AppEventManager.PurchaseTypeOfPopup.ADRemove;
                 itemEarnedBy = AppEventManager.ItemEarnedBy.ADRemove;
                 packageOrderIndex = 25;
