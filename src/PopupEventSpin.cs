@@ -234,7 +234,7 @@ public class PopupEventSpin : Popup{
                 // +36 step to bring the bar back.
                 sb.Append(
                     selectBar.transform.DOLocalRotate(new Vector3(0, 0, -36f), 0.0625f, RotateMode.LocalAxisAdd)
-                        .SetLoops(numOfRotation * 8 + ivalue));
+                        .SetLoops(numOfRotation * MaxItem + ivalue));
                 sb.SetEase(ease)
                     .Append(selectBar.transform.DOLocalRotate(new Vector3(0, 0, 36f), 0.0625f,
                         RotateMode.LocalAxisAdd))
@@ -387,7 +387,7 @@ public class PopupEventSpin : Popup{
 
         // R plays a local spin to a random slot with no request and no reward.
         if (Input.GetKeyDown(KeyCode.R)) {
-            var randomIndex = UnityEngine.Random.Range(0, 8);
+            var randomIndex = UnityEngine.Random.Range(0, MaxItem);
             Ease ease = Ease.OutCirc;
             rouletteBody.transform.DOLocalRotate(
                 new Vector3(0, 0, transform.localRotation.z + 360 * numOfRotation + randomIndex * 45), duration, RotateMode.LocalAxisAdd)
@@ -396,7 +396,7 @@ public class PopupEventSpin : Popup{
             var sequence = DOTween.Sequence();
             sequence.Append(
                 selectBar.transform.DOLocalRotate(new Vector3(0, 0, -36f), 0.0625f, RotateMode.LocalAxisAdd)
-                    .SetLoops(numOfRotation * 8 + randomIndex));
+                    .SetLoops(numOfRotation * MaxItem + randomIndex));
             sequence.SetEase(ease)
                 .Append(selectBar.transform.DOLocalRotate(new Vector3(0, 0, 36f), 0.0625f,
                     RotateMode.LocalAxisAdd))

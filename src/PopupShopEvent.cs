@@ -137,7 +137,7 @@ public class PopupShopEvent : Popup
                     if (i >= 3 && i <= 4)
                     {
                         rewardItemGo.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
-                        if (iidArray[j] == 1)
+                        if (iidArray[j] == (int)ServerItemIndex.Coin)
                             rewardItemGo.transform.Find("IconImage").GetComponent<Image>().sprite =
                                 MonoSingleton<UIManager>.Instance.SpriteRewardCoins;
                     }
@@ -149,7 +149,7 @@ public class PopupShopEvent : Popup
                     // Item 15 amounts are in seconds and shown as whole hours. For example, 7200
                     // gives "2h" and 5400 gives "1h" because the division truncates. Anything
                     // under 3600 gives "0h".
-                    if (iidArray[j] == 15)
+                    if (iidArray[j] == (int)ServerItemIndex.RENEWABLE_BOOSTER)
                         rewardItemGo.GetComponentInChildren<Text>().text =
                             iAmountArray[j] / (60 * 60) + "h";
                     else
