@@ -7,8 +7,6 @@ using UnityEngine.Analytics;
 /// </summary>
 public class AppEventManager : MonoSingleton<AppEventManager>
 {
-    public enum ButtonLocation { Left, Right }
-
     public enum PurchaseTypeOfPopup
     {
         Others,

@@ -20,8 +20,6 @@ public class LobbyIconEventSpin : LobbyIcon
 
     public void OnPressButtonEventSpinReward()
 	{
-		AppEventManager.ButtonLocation buttonLocation = AppEventManager.ButtonLocation.Left;
-
 		// Checks the network first because the spin popup needs the server.
 		if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == NetStatus.DISCONNECTED)
 		{

@@ -17,7 +17,7 @@ public class LobbyIconRemoveAd : LobbyIcon
 			// Uses calendar dates, so playing yesterday gives 1 day whatever the hour.
 			var daySpan = DateTime.Now.Date - MonoSingleton<PlayerDataManager>.Instance.GetLastPlayedDailyBonusLevelDate().Date;
 
-			isActiveNoti = daySpan.TotalDays >= MonoSingleton<ServerDataTable>.Instance.DailyBonusLevelNotiMinDay ? true : false;
+			isActiveNoti = daySpan.TotalDays >= MonoSingleton<ServerDataTable>.Instance.DailyBonusLevelNotiMinDay;
 		}
 	}
 

@@ -159,7 +159,7 @@ public class PopupBoosterPackEnhanced : Popup
 
     public void OnPressPackagePurchaseButton()
     {
-        bool isReqBilling = MonoSingleton<IAPManager>.Instance.BuyProduct((int)packageOrderIndex, OnPackagePurchaseSuccess, OnPackagePurchaseFailed);
+        bool isReqBilling = MonoSingleton<IAPManager>.Instance.BuyProduct(packageOrderIndex, OnPackagePurchaseSuccess, OnPackagePurchaseFailed);
 
 		// Loading shows only when a billing request started; the purchase callbacks hide it.
 		if (isReqBilling)
@@ -264,7 +264,7 @@ public class PopupBoosterPackEnhanced : Popup
         if (packageData == null)
             return 0f;
 
-        return (float)packageData.price;
+        return packageData.price;
     }
 
     public void OnEnventCloseOnly()

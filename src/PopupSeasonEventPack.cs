@@ -399,7 +399,7 @@ public class PopupSeasonEventPack : Popup, IAppEventPurchaseFunnel
 
         if (MonoSingleton<ServerDataTable>.Instance.m_dicTablePackage.ContainsKey(packageIndex))
         {
-            priceDollar = (float)MonoSingleton<ServerDataTable>.Instance.m_dicTablePackage[packageIndex].price;
+            priceDollar = MonoSingleton<ServerDataTable>.Instance.m_dicTablePackage[packageIndex].price;
         }
         return priceDollar;
     }

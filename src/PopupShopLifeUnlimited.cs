@@ -36,7 +36,7 @@ public class PopupShopLifeUnlimited : Popup
 
         // r_cnt of the first item is in seconds, so 1800 shows "30m". The package must have at
         // least one item.
-        textTime.text = (int)(package.list[0].r_cnt / 60) + "m";
+        textTime.text = package.list[0].r_cnt / 60 + "m";
     }
     
     /// <summary>

@@ -18,7 +18,7 @@ public class SeasonEventPackData
         int enable = 0;
 
         int.TryParse(d[0], out enable);
-        enabled = (enable == 1) ? true : false;
+        enabled = enable == 1;
 
         int.TryParse(d[1], out packageIndex);
 
