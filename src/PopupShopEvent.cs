@@ -81,29 +81,28 @@ public class PopupShopEvent : Popup
     /// </summary>
     private void InitViewMain()
     {
-        var itemIndex = 0;
         PacketDataEvent mSeasonEvent = MonoSingleton<ServerDataTable>.Instance.GetCurrentSeaonEventData();
 
         for (var i = 0; i < 5; i++)
         {
-            var foundItemGo = listItem[itemIndex];
+            var foundItemGo = listItem[i];
 
             // A user_tier above 1 shows the payer button, which shows the coupon price only. Tier
             // 0 or 1 shows the button with both the coin price and the coupon price.
             if (mSeasonEvent.event_info.user_tier > 1)
             {
-                listPayerButtonObj[itemIndex].gameObject.SetActive(true);
-                listNonPayerButtonObj[itemIndex].gameObject.SetActive(false);
+                listPayerButtonObj[i].gameObject.SetActive(true);
+                listNonPayerButtonObj[i].gameObject.SetActive(false);
             }
             else
             {
-                listPayerButtonObj[itemIndex].gameObject.SetActive(false);
-                listNonPayerButtonObj[itemIndex].gameObject.SetActive(true);
+                listPayerButtonObj[i].gameObject.SetActive(false);
+                listNonPayerButtonObj[i].gameObject.SetActive(true);
             }
 
-            listPayerPriceText[itemIndex].text = mSeasonEvent.event_info.store_info[i].price_coupon.ToString();
-            listNonPayerGoldPriceText[itemIndex].text = mSeasonEvent.event_info.store_info[i].price_coin.ToString();
-            listNonPayerCouponPriceText[itemIndex].text = mSeasonEvent.event_info.store_info[i].price_coupon.ToString();
+            listPayerPriceText[i].text = mSeasonEvent.event_info.store_info[i].price_coupon.ToString();
+            listNonPayerGoldPriceText[i].text = mSeasonEvent.event_info.store_info[i].price_coin.ToString();
+            listNonPayerCouponPriceText[i].text = mSeasonEvent.event_info.store_info[i].price_coupon.ToString();
 
 
             var iidArray = new int[3];
@@ -157,8 +156,6 @@ public class PopupShopEvent : Popup
                             "x" + iAmountArray[j];
                 }
             }
-
-            itemIndex++;
         }
     }
 
