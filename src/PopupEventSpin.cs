@@ -213,7 +213,7 @@ public class PopupEventSpin : Popup{
         if (res != null && res.m_EVENT_SPIN != null && res.m_EVENT_SPIN.spin_reward != null && !res.IsError()) {
             resultNetData = res;
             enableButton = false;
-            var ivalue = res.m_EVENT_SPIN.spin_reward.spin_no - 1;
+            var slotIndex = res.m_EVENT_SPIN.spin_reward.spin_no - 1;
             StopRouletteTween();
 
             if (rouletteBody && selectBar) {
@@ -225,17 +225,17 @@ public class PopupEventSpin : Popup{
                 // slot. With numOfRotation 10 and spin_no 3, the wheel turns 3600 + 2*45 = 3690
                 // degrees.
                 rouletteBody.transform.DOLocalRotate(
-                    new Vector3(0, 0, (360 * numOfRotation) + ivalue * 45), duration, RotateMode.LocalAxisAdd)
+                    new Vector3(0, 0, (360 * numOfRotation) + slotIndex * 45), duration, RotateMode.LocalAxisAdd)
                     .SetEase(ease)
                     .OnComplete(doSpinResult);
 
-                var sb = DOTween.Sequence();
+                var sequence = DOTween.Sequence();
                 // One -36 degree tick per slot passed (10*8 + 2 = 82 ticks in the example), then a
                 // +36 step to bring the bar back.
-                sb.Append(
+                sequence.Append(
                     selectBar.transform.DOLocalRotate(new Vector3(0, 0, -36f), 0.0625f, RotateMode.LocalAxisAdd)
-                        .SetLoops(numOfRotation * MaxItem + ivalue));
-                sb.SetEase(ease)
+                        .SetLoops(numOfRotation * MaxItem + slotIndex));
+                sequence.SetEase(ease)
                     .Append(selectBar.transform.DOLocalRotate(new Vector3(0, 0, 36f), 0.0625f,
                         RotateMode.LocalAxisAdd))
                     .Play();
@@ -334,15 +334,15 @@ public class PopupEventSpin : Popup{
     /// </summary>
     private void DoRotateBoardTween() {
         StopRouletteTween();
-        var iValue = 8;
+        var idleTurns = 8;
         rouletteBody.transform.localRotation = Quaternion.identity;
-        tweenBody = rouletteBody.transform.DOLocalRotate(new Vector3(0, 0, 360 * (iValue)), 1, RotateMode.LocalAxisAdd)
+        tweenBody = rouletteBody.transform.DOLocalRotate(new Vector3(0, 0, 360 * idleTurns), 1, RotateMode.LocalAxisAdd)
             .SetEase(Ease.Linear)
             .OnComplete(TweenLoopRotateCallback)
             .SetDelay(0.01f);
         selectBar.transform.localRotation = Quaternion.identity;
-        tweenSelectBar = selectBar.transform.DOLocalRotate(new Vector3(0, 0, -36f), 1f / ((iValue) * 8))
-            .SetLoops((iValue) * 8, LoopType.Yoyo)
+        tweenSelectBar = selectBar.transform.DOLocalRotate(new Vector3(0, 0, -36f), 1f / (idleTurns * MaxItem))
+            .SetLoops(idleTurns * MaxItem, LoopType.Yoyo)
             .SetEase(Ease.Linear)
             .SetDelay(0.01f);
 

@@ -206,8 +206,8 @@ public class PopupShopEvent : Popup
 
                         // These prices are read from the cached event data and reported as the
                         // amounts spent.
-                        var beforeCoin = seasonEvent.event_info.store_info[sendOrderIndex - 1].price_coin;
-                        var beforeCoupon = seasonEvent.event_info.store_info[sendOrderIndex - 1].price_coupon;
+                        var priceCoin = seasonEvent.event_info.store_info[sendOrderIndex - 1].price_coin;
+                        var priceCoupon = seasonEvent.event_info.store_info[sendOrderIndex - 1].price_coupon;
 
                         // Must run before SetCoin, because it reads PlayerDataManager.Coin as the
                         // balance before the trade.
@@ -228,8 +228,8 @@ public class PopupShopEvent : Popup
 
                         MonoSingleton<AppEventManager>.Instance.SendAppEventBlackFridayShop(
                             seasonEvent.event_info.store_info[sendOrderIndex - 1].sid,
-                            beforeCoupon,
-                            beforeCoin);
+                            priceCoupon,
+                            priceCoin);
 
                         // Each reward is applied to player data before the popup is shown. The
                         // popup opens only when at least one reward came back.

@@ -106,28 +106,28 @@ public class PopupShopLifeUnlimited : Popup
             return;
         }
 
-        // Read before SetCoin. consumedCoin is therefore the gain: a balance of 100 becoming 600
+        // Read before SetCoin, so rewardCoin is the gain: a balance of 100 becoming 600
         // gives 500.
         int beforeCoin = MonoSingleton<PlayerDataManager>.Instance.Coin;
 
         MonoSingleton<PlayerDataManager>.Instance.SetCoin(res.m_BUY_PACKAGE.myinfo.coin);
 
-        int consumedCoin = MonoSingleton<PlayerDataManager>.Instance.Coin - beforeCoin;
+        int rewardCoin = MonoSingleton<PlayerDataManager>.Instance.Coin - beforeCoin;
         int gid = MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Game ? MapData.main.gid : -1;
         // 유료 재화 획득 이벤트 전송
-        MonoSingleton<AppEventManager>.Instance.SendAppEventCoinPurchased(gid, beforeCoin, consumedCoin, 0, GetPackagePriceDollar());
+        MonoSingleton<AppEventManager>.Instance.SendAppEventCoinPurchased(gid, beforeCoin, rewardCoin, 0, GetPackagePriceDollar());
         // 재화 소비 (purchase) 이벤트 전송
-        MonoSingleton<AppEventManager>.Instance.SendAppEventPurchased(gid, beforeCoin, consumedCoin, 0, GetPackagePriceDollar());
+        MonoSingleton<AppEventManager>.Instance.SendAppEventPurchased(gid, beforeCoin, rewardCoin, 0, GetPackagePriceDollar());
 
         // 재화 획득 이벤트 전송
-        MonoSingleton<AppEventManager>.Instance.SendAppEventCoinEarned(gid, beforeCoin, consumedCoin,
+        MonoSingleton<AppEventManager>.Instance.SendAppEventCoinEarned(gid, beforeCoin, rewardCoin,
             MonoSingleton<PlayerDataManager>.Instance.Coin, itemEarnedBy);
 
         // Reads pay_cnt from the old myInfo before it is replaced below, so zero means this is the
         // first purchase. Keep this check above the assignment.
         if (MonoSingleton<PlayerDataManager>.Instance.myInfo.pay_cnt == 0)
         {
-            MonoSingleton<AppEventManager>.Instance.SendAppEventFirstTimePurchase(gid, beforeCoin, consumedCoin, 0,
+            MonoSingleton<AppEventManager>.Instance.SendAppEventFirstTimePurchase(gid, beforeCoin, rewardCoin, 0,
                 GetPackagePriceDollar(), packageOrderIndex);
         }
 
