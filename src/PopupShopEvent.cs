@@ -85,19 +85,17 @@ public class PopupShopEvent : Popup
 
         for (var i = 0; i < 5; i++)
         {
-            var foundItemGo = listItem[i];
-
             // A user_tier above 1 shows the payer button, which shows the coupon price only. Tier
             // 0 or 1 shows the button with both the coin price and the coupon price.
             if (mSeasonEvent.event_info.user_tier > 1)
             {
-                listPayerButtonObj[i].gameObject.SetActive(true);
-                listNonPayerButtonObj[i].gameObject.SetActive(false);
+                listPayerButtonObj[i].SetActive(true);
+                listNonPayerButtonObj[i].SetActive(false);
             }
             else
             {
-                listPayerButtonObj[i].gameObject.SetActive(false);
-                listNonPayerButtonObj[i].gameObject.SetActive(true);
+                listPayerButtonObj[i].SetActive(false);
+                listNonPayerButtonObj[i].SetActive(true);
             }
 
             listPayerPriceText[i].text = mSeasonEvent.event_info.store_info[i].price_coupon.ToString();
@@ -115,7 +113,7 @@ public class PopupShopEvent : Popup
             iAmountArray[1] = mSeasonEvent.event_info.store_info[i].amount_2;
             iAmountArray[2] = mSeasonEvent.event_info.store_info[i].amount_3;
 
-            var gridLayout = foundItemGo.GetComponentInChildren<GridLayoutGroup>();
+            var gridLayout = listItem[i].GetComponentInChildren<GridLayoutGroup>();
 
             // Each slot has up to three rewards. An item id of zero or less marks an empty reward
             // and is skipped.
@@ -124,7 +122,7 @@ public class PopupShopEvent : Popup
                 if (iidArray[j] > 0)
                 {
                     var rewardItemGo = Instantiate(rewardItemPrefab);
-                    rewardItemGo.gameObject.SetActive(true);
+                    rewardItemGo.SetActive(true);
 
                     rewardItemGo.transform.SetParent(gridLayout.transform);
                     rewardItemGo.transform.Find("IconImage").GetComponent<Image>().sprite =
