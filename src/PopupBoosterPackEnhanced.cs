@@ -82,7 +82,7 @@ public class PopupBoosterPackEnhanced : Popup
                 {
                     // Renewable booster counts are seconds shown as whole hours, so 7200 shows
                     // "2h" and 5400 shows "1h".
-                    textRewardCount[i].text = (packageData.list[i].r_cnt / 3600).ToString() + "h";
+                    textRewardCount[i].text = packageData.list[i].r_cnt / 3600 + "h";
                 }
                 else
                 {

@@ -265,7 +265,7 @@ public class PopupEventSpin : Popup{
             eventInfo.event_info.free_coin = resultNetData.m_EVENT_SPIN.free_coin;
             eventInfo.event_info.user_spin_count = resultNetData.m_EVENT_SPIN.user_spin_count;
             MonoSingleton<PlayerDataManager>.Instance.Coupon = eventInfo.event_info.user_coupon =
-                (resultNetData.m_EVENT_SPIN.user_coupon);
+                resultNetData.m_EVENT_SPIN.user_coupon;
 
             // Must run before SetCoin, because it reports the old Coin next to the server's new
             // coin value.
